@@ -133,6 +133,10 @@ public static class Extensions
             throw new Exception(xpath + " is not a date-time value!");
         return value;
     }
+    public static string Localize(this string key)
+    {
+        return SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+    }
     public static Color ToColor(this VendorColor.VColor color)
     {
         return VendorColor.Get(color);

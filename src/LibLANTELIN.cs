@@ -129,6 +129,10 @@ public static class LibLANTELIN
     public static GotoEventDelegate        GotoEventHandler;
     public static SensorFoundEventDelegate SensorFoundEventHandler;
 
+    // native code keeps these delegates, so they must not be collected
+    private static readonly LogDelegate _logDelegate = LogCallback;
+    private static readonly EventDispatchDelegate _eventDelegate = OnLANTELINEvent;
+
     [MonoPInvokeCallback(typeof(LogDelegate))]
     private static void LogCallback(int level, string message)
     {
@@ -139,12 +143,12 @@ public static class LibLANTELIN
 
     static LibLANTELIN()
     {
-        setLogCallback(LogCallback);
+        setLogCallback(_logDelegate);
     }
 
     public static void init()
     {
-        init(Settings.XmlString, OnLANTELINEvent);
+        init(Settings.XmlString, _eventDelegate);
     }
 
     public static void activate()

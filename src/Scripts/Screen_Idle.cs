@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VendorColor;
+using static VendorColor;
 
 public class IdleScreen : ScreenBase
 {

@@ -26,12 +26,13 @@ public class ButtonHomeOrExit : LANTELINButton
         switch (state)
         {
             case GameEngine.State.IdlePlay:
-            case GameEngine.State.StartPlay:
+            case GameEngine.State.IdleEnd:
                 text = "EXIT";
                 break;
-            case GameEngine.State.Playing:
-            case GameEngine.State.PremoveMenuMode:
-            case GameEngine.State.PremovePlay:
+            case GameEngine.State.GameInit:
+            case GameEngine.State.GameStart:
+            case GameEngine.State.GamePlay:
+            case GameEngine.State.GameEnd:
                 text = "HOME";
                 break;
         }

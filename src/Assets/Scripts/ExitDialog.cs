@@ -25,7 +25,7 @@ public class ExitDialog : MonoBehaviour
     {
         switch (state) {
             case GameEngine.State.IdlePlay:
-            case GameEngine.State.StartPlay:
+            case GameEngine.State.IdleEnd:
                 m_dlgText.text = "GAMEINIT.exitApp".Localize();
                 m_exitAppState = true;
                 break;

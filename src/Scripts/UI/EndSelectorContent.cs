@@ -1,7 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using VendorColor;
+using static VendorColor;
 
 public class EndSelectorContent : RingSelector.ContentBase
 {

@@ -96,7 +96,8 @@ public class RingSelector : MonoBehaviour
     {
         Selected,
         EditPage,
-        Confirmed
+        Confirmed,
+        Inactive
     }
 
     private State m_state;

@@ -36,7 +36,7 @@ public class GameInitScreen : ScreenBase
 
     void OnPlayerSelected(RingSelector.SelectionState state, uint index)
     {
-        if (state == RingSelector.SelectionState.Changed)
+        if (state == RingSelector.SelectionState.Selected)
         {
             engine.player = index < PlayerManager.players.Count ? PlayerManager.players[(int)index] : null;
         }
