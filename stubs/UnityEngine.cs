@@ -23,13 +23,14 @@ namespace UnityEngine
     public class Object
     {
         internal bool m_destroyed;
-        public string name { get; set; } = "";
+        string m_name = "";
+        public virtual string name { get => m_name; set => m_name = value; }
 
         static bool IsNull(Object o) => o is null || o.m_destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
-        public override bool Equals(object other) => other is Object o ? this == o : other == null && m_destroyed;
+        public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
 
         public static void Destroy(Object obj) { if (!IsNull(obj)) UnityHost.s_destroyQueue.Add(obj); }
@@ -123,6 +124,7 @@ namespace UnityEngine
     {
         internal GameObject m_gameObject;
         public GameObject gameObject => m_gameObject;
+        public override string name { get => m_gameObject.name; set => m_gameObject.name = value; }
         public Transform transform => m_gameObject.transform;
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
