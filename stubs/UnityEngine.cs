@@ -497,16 +497,17 @@ namespace UnityEngine
         public static void Pause(bool paused) => SendToAll("OnApplicationPause", paused);
 
         /// <summary>Each active object's path, with the text of its Text or TextMeshPro label.</summary>
-        public static IEnumerable<(string path, string text)> ScreenText()
+        public static IEnumerable<(string path, string text)> ScreenText() =>
+            s_objects.Where(o => o.transform.parent == null).ToList().SelectMany(o => ScreenText(o, o.name));
+
+        static IEnumerable<(string path, string text)> ScreenText(GameObject go, string path)
         {
-            foreach (var go in s_objects.Where(o => o.activeInHierarchy).ToList())
-            {
-                var path = go.name;
-                for (var t = go.transform.parent; t != null; t = t.parent)
-                    path = t.name + "/" + path;
-                var text = go.GetComponent<UI.Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
-                yield return (path, text);
-            }
+            if (!go.activeSelf)
+                yield break;
+            yield return (path, go.GetComponent<UI.Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text);
+            foreach (var child in go.transform.m_children.ToList())
+                foreach (var line in ScreenText(child.gameObject, path + "/" + child.name))
+                    yield return line;
         }
 
         public static GameObject Find(Func<GameObject, bool> match) => s_objects.FirstOrDefault(o => o.activeInHierarchy && match(o));
