@@ -25,6 +25,8 @@ public static class Host
         UnityHost.Reset();
         host_reset();
         Application.persistentDataPath = dataPath;
+        Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
+        Input.mousePosition = Vector3.zero;
         Scenes.Register();
         UnityHost.LoadScene(0);
     }
