@@ -146,10 +146,6 @@ public class LibLANTELINTests : GameTest
             "state btle|ERROR|radio off",
             "goto START"
         }, seen);
-        LibLANTELIN.SensorFoundEventHandler = null;
-        LibLANTELIN.SetValueEventHandler = null;
-        LibLANTELIN.SensorStateEventHandler = null;
-        LibLANTELIN.GotoEventHandler = null;
     }
 }
 

@@ -20,6 +20,11 @@ public abstract class GameTest
     {
         Directory.CreateDirectory(dataPath);
         Console.SetOut(log);
+        // a screen left open by the previous test is never hidden, so its SDK handlers go with a new process only
+        LibLANTELIN.SetValueEventHandler = null;
+        LibLANTELIN.SensorStateEventHandler = null;
+        LibLANTELIN.GotoEventHandler = null;
+        LibLANTELIN.SensorFoundEventHandler = null;
         Host.Start(dataPath);
     }
 
