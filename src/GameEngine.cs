@@ -155,6 +155,7 @@ public class GameEngine : MonoBehaviour
             if (value != m_device)
             {
                 m_device = value;
+                results.Load(m_device, m_level, m_speedFactor);
                 m_deviceEvent.Invoke(m_device);
             }
         }
