@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using SmartLocalization.Editor;
 using TMPro;
 using Unity.VectorGraphics;
@@ -39,9 +40,10 @@ public static class Scenes
         foreach (var name in new[] { "LANTELIN", "CALROVO", "DORMELIA" })
             Image(name, bg.logos);
         bg.labelTitle = Label("title", bg.transform, "", 316, 480);
-        bg.buttonExit = Button<LANTELINButton>("btnExit", bg.transform, "EXIT");
-        bg.buttonInfo = Button<LANTELINButton>("btnInfo", bg.transform, "INFO");
-        bg.buttonSupport = Button<LANTELINButton>("btnSupport", bg.transform, "SUPPORT");
+        var ghosts = new[] { "btnExit", "btnInfo", "btnSupport" }.Select(name => Button<LANTELINButton>(name, bg.transform, name.Substring(3).ToUpper())).ToArray();
+        foreach (var ghost in ghosts)
+            ghost.isGhostButton = true;
+        (bg.buttonExit, bg.buttonInfo, bg.buttonSupport) = (ghosts[0], ghosts[1], ghosts[2]);
         bg.infoScreen = Node("info", bg.transform);
         Label("lblInfo", bg.infoScreen.transform, "LANTELIN Jalterio");
         bg.buttonCloseInfo = Button<LANTELINButton>("btnCloseInfo", bg.infoScreen.transform, "CLOSE");

@@ -109,8 +109,9 @@ void getSensorData(float *outData)
 
 const char *getLanguage(void)
 {
-    static char lang[3] = "en";
+    static char lang[3];
     const char *env = getenv("LANG");
+    strcpy(lang, "en");
     if (env && isalpha((unsigned char)env[0]) && isalpha((unsigned char)env[1]) && strcmp(env, "POSIX") != 0)
     {
         lang[0] = (char)tolower((unsigned char)env[0]);
