@@ -195,7 +195,7 @@ public class GameJobTests : GameTest
 
         TiltRight(2.5f);
         var rows = Get<Transform>(EndPage + "score/table").GetComponentsInChildren<HighscoreRow>();
-        Assert.Equal(new[] { "Ann", "Bo", "Player 1" }, rows.Select(r => r.player));
+        Assert.Equal(new[] { "Ann", "Bo", PlayerManager.players[0].name }, rows.Select(r => r.player));
         Assert.Equal("01/02/2026", rows[0].GetComponentsInChildren<TextMeshProUGUI>()[2].text);
         Assert.True(rows[2].selected && !rows[0].selected);
 
@@ -212,6 +212,8 @@ public class GameJobTests : GameTest
     {
         ToGamePlay();
         Run("wait 17");
+        Assert.Equal("BEST", Text("GameEndScreen/circleTime/topLabel"));
+        Assert.Equal("FIRST", Text("GameEndScreen/circleTime/bottomLabel"));
         TiltRight(5);
         Assert.True(Visible(EndPage + "newGame/label"));
         Assert.True(Visible("btnForward"));

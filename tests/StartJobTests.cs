@@ -92,6 +92,8 @@ public class StartJobTests : GameTest
         Assert.Equal(4, engine.numberOfRings);
         var level = Get<Transform>("scene/level1");
         Assert.Equal(4, level.GetComponentsInChildren<MeshRenderer>().Length);
+        Assert.Equal(VendorColor.Get(VendorColor.VColor.YellowBtn), level.Find("ringsB/ring1/Ring").GetComponent<MeshRenderer>().material.color);
+        Assert.Equal(0.5f, Get<Animator>("Game/Plane").speed);
         Assert.Equal(level.transform.Find("ringsB/lastRing").position.z, Get<Transform>("GameScene/finishRing").position.z);
         Assert.Equal("Tilt the disc to start", Text("circleStart/label"));
         Assert.False(Visible("circleTime"));
