@@ -123,7 +123,7 @@ public static class Scenes
 
     #region Scene 1: game
 
-    public const int Levels = 2;
+    const int Levels = 2;
 
     static void BuildGame()
     {

@@ -36,7 +36,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { if (!IsNull(obj)) UnityHost.s_destroyQueue.Add(obj); }
         public static void DontDestroyOnLoad(Object target) => UnityHost.s_kept.Add(target as GameObject ?? ((Component)target).gameObject);
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var source = original as GameObject ?? ((Component)(Object)original).gameObject;
@@ -46,7 +45,6 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform))
                     UnityHost.CopySerializedFields(c, (Component)pair.Value, map);
             copy.transform.SetParent(parent);
-            UnityHost.Refresh(copy);
             return (T)map[original];
         }
     }
@@ -391,7 +389,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
     }
@@ -400,7 +397,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The host's side of the engine (not a Unity API): scene builders, the frame loop,
-    /// clicks, pause, and the screen as text.
+    /// pause and resume, clearing the world, and the screen as text.
     /// </summary>
     public static class UnityHost
     {
