@@ -98,7 +98,7 @@ public static class Host
     }
 
     /// <summary>The active control of a type whose path ends in the given name.</summary>
-    static T Find<T>(string name, Func<T, bool> match = null) where T : Component
+    public static T Find<T>(string name, Func<T, bool> match = null) where T : Component
     {
         var go = UnityHost.Find(o =>
         {

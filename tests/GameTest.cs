@@ -40,11 +40,7 @@ public abstract class GameTest
     protected static string Text(string name) => UnityHost.ScreenText().FirstOrDefault(s => s.path.EndsWith(name)).text;
     protected static bool Visible(string name) => UnityHost.ScreenText().Any(s => s.path.EndsWith(name));
 
-    protected static T Get<T>(string name) where T : Component
-    {
-        string Path(Transform t) => t == null ? "" : Path(t.parent) + "/" + t.name;
-        return UnityHost.Find(o => o.GetComponent<T>() != null && Path(o.transform).EndsWith(name)).GetComponent<T>();
-    }
+    protected static T Get<T>(string name) where T : Component => Host.Find<T>(name);
 
     protected void WriteData(string file, string xml) => File.WriteAllText(Path.Combine(dataPath, file), xml);
 
