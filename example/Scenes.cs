@@ -52,9 +52,12 @@ public static class Scenes
         var switcher = Add<ScreenSwitcher>(Node("Screens", canvas));
 
         var init = Add<InitScreen>(Node("InitScreen", switcher.transform));
-        init.labelWakeup = Label("labelWakeup", init.transform, "Switch the sensor on");
-        init.labelAction = Add<Text3Dots>(Node("labelAction", init.transform));
-        init.labelAction.text = "Searching";
+        var wakeup = Localized("labelWakeup", init.transform);
+        wakeup.localizedKey = "INIT.wakeup";
+        init.labelWakeup = wakeup.GetComponent<Text>();
+        var searching = Node("labelAction", init.transform);
+        init.labelAction = Add<Text3Dots>(searching);
+        Add<LocalizedText>(searching).localizedKey = "INIT.searching";
         init.labelInfo = Label("labelInfo", init.transform, "");
         init.dropdownSensor = Add<Dropdown>(Node("dropdownSensor", init.transform));
         init.dropdownSensor.captionText = Label("caption", init.dropdownSensor.transform, "");

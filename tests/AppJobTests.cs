@@ -71,6 +71,7 @@ public class AppJobTests : GameTest
         Run("wait 0.1");
         Assert.Equal("de", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
         Assert.Equal(new[] { "Deutsch", "English" }, Get<LanguageButton>("LanguageButton").options.Select(o => o.text));
+        Assert.Equal("Tippe den Sensor an, um ihn zu wecken", Text("InitScreen/labelWakeup"));
         Connect();
         Assert.Equal("Drücke START", Text("textCalibStart"));
         Run("click btnSupport");
@@ -81,6 +82,8 @@ public class AppJobTests : GameTest
         Assert.Equal("English", Text("LanguageButton/label"));
         Run("click btnSupport");
         Assert.Contains("OpenURL: https://www.balance-trainer.example/en/support\n", log.ToString());
+        Run("click InitStartScreen/btnBack", "wait 0.1");
+        Assert.Equal("Tap the sensor to wake it up", Text("InitScreen/labelWakeup"));
     }
 
     [Fact]

@@ -194,6 +194,7 @@ public class GameJobTests : GameTest
         }
 
         TiltRight(2.5f);
+        Assert.DoesNotContain("Exception", log.ToString());
         var rows = Get<Transform>(EndPage + "score/table").GetComponentsInChildren<HighscoreRow>();
         Assert.Equal(new[] { "Ann", "Bo", PlayerManager.players[0].name }, rows.Select(r => r.player));
         Assert.Equal("01/02/2026", rows[0].GetComponentsInChildren<TextMeshProUGUI>()[2].text);

@@ -89,7 +89,7 @@ public class HighscoreRow : MonoBehaviour
     void Awake()
     {
         // get component references in children
-        var labels = GetComponentsInChildren<TextMeshProUGUI>();
+        var labels = GetComponentsInChildren<TextMeshProUGUI>(true);
         m_txtRank = labels[0];
         m_txtPlayer = labels[1];
         m_txtDate = labels[2];
