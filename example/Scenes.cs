@@ -52,12 +52,8 @@ public static class Scenes
         var switcher = Add<ScreenSwitcher>(Node("Screens", canvas));
 
         var init = Add<InitScreen>(Node("InitScreen", switcher.transform));
-        var wakeup = Localized("labelWakeup", init.transform);
-        wakeup.localizedKey = "INIT.wakeup";
-        init.labelWakeup = wakeup.GetComponent<Text>();
-        var searching = Node("labelAction", init.transform);
-        init.labelAction = Add<Text3Dots>(searching);
-        Add<LocalizedText>(searching).localizedKey = "INIT.searching";
+        init.labelWakeup = Localized<Text>("labelWakeup", init.transform, "INIT.wakeup").GetComponent<Text>();
+        init.labelAction = Localized<Text3Dots>("labelAction", init.transform, "INIT.searching").GetComponent<Text3Dots>();
         init.labelInfo = Label("labelInfo", init.transform, "");
         init.dropdownSensor = Add<Dropdown>(Node("dropdownSensor", init.transform));
         init.dropdownSensor.captionText = Label("caption", init.dropdownSensor.transform, "");
@@ -68,11 +64,9 @@ public static class Scenes
 
         var start = Add<InitStartScreen>(Node("InitStartScreen", switcher.transform));
         start.battery = Battery(start.transform);
-        start.textCalib = Localized("textCalib", start.transform);
-        start.textCalibStart = Localized("textCalibStart", start.transform);
-        var action = Node("labelAction", start.transform);
-        Add<Text3Dots>(action);
-        start.labelAction = Add<LocalizedText>(action);
+        start.textCalib = Localized<Text>("textCalib", start.transform);
+        start.textCalibStart = Localized<Text>("textCalibStart", start.transform);
+        start.labelAction = Localized<Text3Dots>("labelAction", start.transform);
         start.progressBar = Slider("progressBar", start.transform, 0, 1);
         start.buttonBack = Button<LANTELINButton>("btnBack", start.transform, "BACK");
         start.buttonStart = Button<LANTELINButton>("btnStart", start.transform, "START");
@@ -115,11 +109,14 @@ public static class Scenes
         return Add<Battery>(go);
     }
 
-    static LocalizedText Localized(string name, Transform parent)
+    /// <summary>A text of the given kind whose words follow the language by their key.</summary>
+    static LocalizedText Localized<T>(string name, Transform parent, string key = "") where T : Text
     {
         var go = Node(name, parent);
-        Add<Text>(go);
-        return Add<LocalizedText>(go);
+        Add<T>(go);
+        var text = Add<LocalizedText>(go);
+        text.localizedKey = key;
+        return text;
     }
 
     #endregion
