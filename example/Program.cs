@@ -13,7 +13,7 @@ while ((line = Console.ReadLine()) != null)
         if (!Host.Execute(line, Console.Out))
             break;
     }
-    catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is IndexOutOfRangeException)
+    catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is IndexOutOfRangeException || ex is OverflowException)
     {
         Console.WriteLine("? " + ex.Message);
     }

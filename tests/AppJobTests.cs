@@ -14,7 +14,7 @@ public class AppJobTests : GameTest
     public void Job9_InfoShowsTheVersionHidesTheCopyrightOnWideScreensAndGoesBack()
     {
         ToIdle();
-        Run("click IdleScreen/btnInfo", "wait 0.1");
+        Run("wait 31", "click IdleScreen/btnInfo", "wait 5");
         Assert.Equal(State.Info, engine.state);
         Assert.Equal("Software Version <b>1.0.0</b>", Text("lblVersion"));
         Assert.True(Visible("lblCopyright"));
@@ -127,7 +127,7 @@ public class AppJobTests : GameTest
         Assert.Contains("/en/support/calrovo\n", log.ToString());
 
         Run("click InitStartScreen/btnStart", "wait 0.5");
-        Assert.Equal(Color.gray, Get<TMPro.TextMeshProUGUI>("ButtonHomeOrExit/label").color);
+        Assert.Equal(Color.black, Get<TMPro.TextMeshProUGUI>("ButtonHomeOrExit/label").color);
         Run("click IdleScreen/btnInfo", "wait 0.1");
         Assert.Equal(VendorColor.Get(0, VColor.Normal), Get<LANTELINButton>("InfoScreen/btnBack").colors.normalColor);
         Run("click InfoScreen/btnBack", "tilt 0.5 0.5", "wait 1.5", "tilt 0 0", "wait 1");
@@ -169,6 +169,12 @@ public class AppJobTests : GameTest
         ToIdle();
         LibLANTELIN.printLog(1, "sdk says hi");
         Assert.Contains("sdk says hi", log.ToString());
+        var reloaded = new GameObject("dispatcher of a reloaded scene").AddComponent<UnityMainThreadDispatcher>();
+        UnityEngine.Object.Destroy(reloaded.gameObject);
+        Run("wait 0.1");
+        System.Threading.Tasks.Task.Run(() => LibLANTELIN.printLog(1, "sdk thread says hi")).Wait();
+        Run("wait 0.1");
+        Assert.Contains("sdk thread says hi", log.ToString());
         Run("pause", "wait 1", "resume", "wait 1");
         Assert.Equal(State.IdlePlay, engine.state);
         Assert.False(Host.Execute("sdk goto @EXIT_APP", TextWriter.Null));

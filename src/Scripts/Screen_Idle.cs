@@ -64,6 +64,7 @@ public class IdleScreen : ScreenBase
 
     protected override void OnStateChanged(GameEngine.State state)
     {
+        CancelInvoke("RestartGame");
         if (SupportsState(state))
         {
             var results = engine.results;

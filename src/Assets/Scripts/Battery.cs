@@ -40,7 +40,7 @@ public class Battery : MonoBehaviour
         if (param == "LANTELIN_batteryLevel") {
             int? level = value as int?;
             float v = level == null ? 0.0f : (float)level;
-            _level = emptyPercentage > 0.0f ? Mathf.Clamp((v - 100.0f * emptyPercentage) / emptyPercentage, 0.0f, 100.0f) : -1.0f;
+            _level = emptyPercentage > 0.0f ? Mathf.Clamp((v - 100.0f * emptyPercentage) / (1.0f - emptyPercentage), 0.0f, 100.0f) : -1.0f;
             UpdateLevel();
         }
     }

@@ -230,7 +230,7 @@ public class RingSelector : MonoBehaviour
 
     public void FilpSides(bool clockwise)
     {
-        if (m_state != State.Flip)
+        if (m_state != State.Flip && m_state != State.FlipBackside)
         {
             m_flipDirectionCW = clockwise;
             EnterState(State.Flip);

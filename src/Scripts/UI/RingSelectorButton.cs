@@ -11,6 +11,7 @@ public class RingSelectorButton : Button
 
     protected Color m_labelColor;
     protected Color m_labelPressedColor;
+    protected Color m_iconPressedColor;
 
 
     // data stored in prefab instance when game is running
@@ -51,6 +52,8 @@ public class RingSelectorButton : Button
 
             m_labelPressedColor = m_labelColor;
             m_labelPressedColor.a = 0.4f;
+            m_iconPressedColor = m_iconColor;
+            m_iconPressedColor.a = 0.4f;
         }
     }
 
@@ -65,7 +68,7 @@ public class RingSelectorButton : Button
                 m_label.color = (state == SelectionState.Pressed) ? m_labelPressedColor : m_labelColor;
 
             if (m_icon != null)
-                m_icon.color = (state == SelectionState.Pressed) ? m_labelPressedColor : m_iconColor;
+                m_icon.color = (state == SelectionState.Pressed) ? m_iconPressedColor : m_iconColor;
         }
 
         base.DoStateTransition(state, instant);

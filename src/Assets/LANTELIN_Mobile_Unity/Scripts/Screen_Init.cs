@@ -44,6 +44,7 @@ public class InitScreen : ScreenBase
         dropdownSensor.ClearOptions();
         labelAction.animate = true;
         buttonStart.interactable = false;
+        OnSetSimulationMode(toggleSimulate.isOn);
 
 		LibLANTELIN.SensorFoundEventHandler += OnSensorFound;
 		LibLANTELIN.scan();

@@ -63,6 +63,7 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+            _instance = null;
     }
 }
