@@ -48,6 +48,10 @@ public class AppJobTests : GameTest
         Assert.False(Visible("ExitDialog"));
         Assert.Equal(State.GameInit, engine.state);
 
+        Confirm();
+        Confirm();
+        Run("wait 3.2");
+        Assert.Equal(State.GameStart, engine.state);
         Run("click ButtonHomeOrExit", "wait 0.1", "click ExitDialog/btnOk", "tilt 0.5 0.5", "wait 4.5");
         Assert.Equal(State.IdlePlay, engine.state);
         Assert.Equal("EXIT", Text("ButtonHomeOrExit/label"));

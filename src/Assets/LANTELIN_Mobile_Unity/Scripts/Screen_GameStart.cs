@@ -31,6 +31,11 @@ public class GameStartScreen : ScreenBase
         StepCountdown();
     }
 
+    protected override void OnScreenHide()
+    {
+        CancelInvoke("StepCountdown");
+    }
+
     void StepCountdown()
 	{
         int numLights = startRings.childCount;
