@@ -84,7 +84,7 @@ public class LANTELINButton : Button
                     m_icon.color = isGhostButton ? Color.black : GetColor(VendorColor.VColor.Icon);
                 }
                 if(m_label != null) {
-                    m_label.color = invertLabelColor ? Color.black : isGhostButton ? Color.black : GetColor(VendorColor.VColor.Text);
+                    m_label.color = invertLabelColor || isGhostButton ? Color.black : GetColor(VendorColor.VColor.Text);
                 }
                 if(m_effect != null) {
                     if(!isGhostButton) {
