@@ -9,7 +9,7 @@ public static class Extensions
     {
         return (state == GameEngine.State.LoadGame || state == GameEngine.State.IdlePlay || state == GameEngine.State.GameStart || state == GameEngine.State.GamePlay);
     }
-    public static Quadrant GetQuandrant(this Vector2 v)
+    public static Quadrant GetQuadrant(this Vector2 v)
     {
         float x = v.x, y = v.y;
 

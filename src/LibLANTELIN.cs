@@ -247,7 +247,7 @@ public static class LibLANTELIN
     }
 
 
-#region libreng fascade
+#region libLANTELIN facade
     
     public static void getSensorData(ref Vector2 pos)
     {

@@ -161,7 +161,7 @@ public class HelperTests
     [InlineData(0.02f, 0f, Quadrant.Right)]
     public void QuadrantsSplitAtTheDiagonals(float x, float y, Quadrant expected)
     {
-        Assert.Equal(expected, new Vector2(x, y).GetQuandrant());
+        Assert.Equal(expected, new Vector2(x, y).GetQuadrant());
     }
 
     [Fact]

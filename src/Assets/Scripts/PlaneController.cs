@@ -120,8 +120,8 @@ public class PlaneController : MonoBehaviour
     {
         m_transHistory = new TransformHistoryBuffer(Settings.cameraFrameLag);
 
-        SetTranformZ(m_cam, m_camFar);
-        SetTranformZ(m_planes, m_planeFar);
+        SetTransformZ(m_cam, m_camFar);
+        SetTransformZ(m_planes, m_planeFar);
 
         m_renderer.enabled = true;
         m_anim.speed = speed;
@@ -154,10 +154,10 @@ public class PlaneController : MonoBehaviour
             float speed = 2 * Time.deltaTime;
 
             if (m_cam.localPosition.z != -Settings.cameraNear)
-                SetTranformZ(m_cam, Mathf.Min(m_cam.localPosition.z + speed, -Settings.cameraNear));
+                SetTransformZ(m_cam, Mathf.Min(m_cam.localPosition.z + speed, -Settings.cameraNear));
 
             if (m_planes.localPosition.z != 0)
-                SetTranformZ(m_planes, Mathf.Min(m_planes.localPosition.z + speed, 0));
+                SetTransformZ(m_planes, Mathf.Min(m_planes.localPosition.z + speed, 0));
         }
 
         m_transHistory.AddSample(transform);
@@ -206,7 +206,7 @@ public class PlaneController : MonoBehaviour
         }
     }
 
-    private void SetTranformZ(Transform trafo, float z)
+    private void SetTransformZ(Transform trafo, float z)
     {
         trafo.localPosition = new Vector3(trafo.localPosition.x, trafo.localPosition.y, z);
     }

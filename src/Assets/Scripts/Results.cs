@@ -97,11 +97,11 @@ public sealed class Results
 
         var rsqrt = (target - actor).sqrMagnitude;
 
-        int quadrOfTarget = (int)target.GetQuandrant();
+        int quadrOfTarget = (int)target.GetQuadrant();
 
         if (quadrOfTarget < 0)                          // target is in center  => measure static skill
         {
-            int quadrOfActor = (int)actor.GetQuandrant(); // index <= 3 is guaranteed
+            int quadrOfActor = (int)actor.GetQuadrant(); // index <= 3 is guaranteed
 
             var isOkay = rsqrt < Settings.staticEpsilon2;
 

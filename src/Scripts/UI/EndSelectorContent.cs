@@ -160,7 +160,7 @@ public class EndSelectorContent : RingSelector.ContentBase
 
     #endregion
 
-    #region Membets
+    #region Members
 
     Transform m_ringTrafo;
     Button    m_buttonDelete;

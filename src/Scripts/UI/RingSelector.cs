@@ -384,7 +384,7 @@ public class RingSelector : MonoBehaviour
             case State.Idle:
                 m_sector = Sector.None;
                 ShowUI(!m_isFlipped);
-                AnimateCirles(0.0f);
+                AnimateCircles(0.0f);
                 if (!m_isFlipped)
                     m_content.UpdateContent(m_ringContent, SelectionState.Selected);
                 break;
@@ -419,7 +419,7 @@ public class RingSelector : MonoBehaviour
                     m_content.GotoPrev();
 
                 ShowUI(false);
-                AnimateCirles(0.0f);
+                AnimateCircles(0.0f);
                 m_content.UpdateContent(m_nextRingContent, null);
 
                 break;
@@ -436,7 +436,7 @@ public class RingSelector : MonoBehaviour
 
             case State.Selected:
                 ShowUI(false);
-                AnimateCirles(0.0f);
+                AnimateCircles(0.0f);
                 m_content.UpdateContent(m_ringContent, SelectionState.Confirmed);
                 break;
 
@@ -510,7 +510,7 @@ public class RingSelector : MonoBehaviour
                 t = rotateDuration <= 0.0f ? 1.0f : t / rotateDuration;
                 if (t < 1.0f)
                 {
-                    AnimateCirles(t);
+                    AnimateCircles(t);
                 }
                 else
                 {
@@ -599,7 +599,7 @@ public class RingSelector : MonoBehaviour
     }
 
     // Animated the circles rotating around
-    private void AnimateCirles(float t)
+    private void AnimateCircles(float t)
     {
         int sign = m_sector == Sector.Left ? 1 : -1;
 

@@ -52,7 +52,7 @@ public class StartSelectorContent : RingSelector.ContentBase
         }
         else
         {
-            idx = (int)v.GetQuandrant();
+            idx = (int)v.GetQuadrant();
             if (mag2 >= 0.57f)
                 idx += 4;
         }
