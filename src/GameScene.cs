@@ -67,11 +67,11 @@ public class GameScene : MonoBehaviour
         var torus = new GameObject("Torus");
         torus.transform.localRotation = Quaternion.Euler(90, 0, 0);
         var mr = torus.AddComponent<MeshRenderer>();
-        var uo = torus.AddComponent<Torus>();
-        uo.segmentRadius = ringRadius;
-        uo.tubeRadius = tubeRadius;
-        uo.numSegments = numSegments;
-        uo.numTubes = numTubes;
+        var torusShape = torus.AddComponent<Torus>();
+        torusShape.segmentRadius = ringRadius;
+        torusShape.tubeRadius = tubeRadius;
+        torusShape.numSegments = numSegments;
+        torusShape.numTubes = numTubes;
 
         m_finishRing = transform.Find("finishRing").gameObject;
         int numRings = 0;

@@ -231,16 +231,14 @@ public static class LibLANTELIN
                 string[] devinfo = value.Split(':');
                 if (SensorFoundEventHandler != null && devinfo.Length >= 4)
                 {
-                    string xtype = param;
-
-                    uint xid, xvendor; uint.TryParse(devinfo[0], out xid);
-                    uint.TryParse(devinfo[1], out xvendor);
-                    uint xmodel; uint.TryParse(devinfo[2], out xmodel);
+                    uint vendorId, deviceId; uint.TryParse(devinfo[0], out vendorId);
+                    uint.TryParse(devinfo[1], out deviceId);
+                    uint version; uint.TryParse(devinfo[2], out version);
                     string name = devinfo[3];
 
                     for (idx = 4; idx < devinfo.Length; ++idx)
                         name += ":" + devinfo[idx];
-                    SensorFoundEventHandler(new LANTELINDevice(xtype, name, xid, xvendor, xmodel));
+                    SensorFoundEventHandler(new LANTELINDevice(param, name, vendorId, deviceId, version));
                 }
             }
         });

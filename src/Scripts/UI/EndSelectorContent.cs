@@ -64,11 +64,11 @@ public class EndSelectorContent : RingSelector.ContentBase
 
         var page  = content.Find("page");
         var score = content.Find("score");
-        var name  = content.Find("newGame");
+        var newGame = content.Find("newGame");
 
         page .gameObject.SetActive(index == 0);
         score.gameObject.SetActive(index == 1);
-        name .gameObject.SetActive(index  > 1);
+        newGame.gameObject.SetActive(index  > 1);
 
         buttonForward.SetActive(index > 1);
 

@@ -81,8 +81,8 @@ public class InitStartScreen : ScreenBase
 	{
 		if (param == "LANTELIN_connected" && ((value as int?) ?? 0) != 0)
 		{
-			uint vendorId = engine.device?.deviceId ?? 0x00;
-			textCalib.SetLocalizedKey(vendorId == 2u || vendorId == 3u ? "INIT.calibrateBall" : "INIT.calibrateDisc");
+			uint deviceId = engine.device?.deviceId ?? 0x00;
+			textCalib.SetLocalizedKey(deviceId == LANTELINDevice.DEVICE_BALL || deviceId == LANTELINDevice.DEVICE_CUSHION ? "INIT.calibrateBall" : "INIT.calibrateDisc");
 			textCalibStart.SetLocalizedKey("INIT.pressStart");
 			SetActionText("");
 			buttonStart.interactable = true;
