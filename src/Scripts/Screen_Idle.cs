@@ -40,10 +40,10 @@ public class IdleScreen : ScreenBase
 
         switch (engine.device?.deviceId)
         {
-            case 2:
+            case LANTELINDevice.DEVICE_BALL:
                 key = "IDLE.circleStartBall";
                 break;
-            case 3:
+            case LANTELINDevice.DEVICE_CUSHION:
                 key = "IDLE.circleStartCushion";
                 break;
 			default:

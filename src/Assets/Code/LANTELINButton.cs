@@ -123,7 +123,7 @@ public class LANTELINButton : Button
     Color GetColor(VendorColor.VColor color)
     {
         if(VendorColor.UseLANTELINScheme(LANTELINAsDefault)) {
-            return color.ToColor(0);
+            return color.ToColor(LANTELINDevice.VENDOR_LANTELIN);
         } else {
             return color.ToColor();
         }

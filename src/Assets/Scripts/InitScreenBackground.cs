@@ -58,7 +58,7 @@ public class InitScreenBackground : MonoBehaviour
         for (int i = 0; i < products.childCount; i++) {
             var product = products.GetChild(i);
             product.gameObject.SetActive(i + 1 == id);
-            product.GetChild(0).gameObject.SetActive(vendorId != 0);
+            product.GetChild(0).gameObject.SetActive(vendorId != LANTELINDevice.VENDOR_LANTELIN);
         }
         for (int i = 0; i < logos.childCount; i++)
             logos.GetChild(i).gameObject.SetActive(vendorId == i);
@@ -78,7 +78,7 @@ public class InitScreenBackground : MonoBehaviour
         url += "support";
         if (!m_sensorFound)
             url += "/nosensor";
-        else if (m_engine.device?.vendorId == 1)
+        else if (m_engine.device?.vendorId == LANTELINDevice.VENDOR_CALROVO)
             url += "/calrovo";
 
         Application.OpenURL(url);

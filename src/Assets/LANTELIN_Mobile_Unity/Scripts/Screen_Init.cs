@@ -63,7 +63,7 @@ public class InitScreen : ScreenBase
         checkboxDebug.interactable = !simulate;
         buttonStart.interactable = simulate || m_devices.Count > 0;
 
-        var device = simulate ? new LANTELINDevice("demo", "demo-0001", 0u, 1u, 1u) : null;
+        var device = simulate ? new LANTELINDevice("demo", "demo-0001", LANTELINDevice.VENDOR_LANTELIN, LANTELINDevice.DEVICE_DISC, 1u) : null;
         labelInfo.text = device != null ? device.deviceName + " | " + device.shortDeviceId : "";
         engine.device = device;
         engine.simulate = simulate;
