@@ -114,7 +114,7 @@ public class LANTELINButton : Button
             cb.highlightedColor = normal;
             cb.pressedColor = pressed;
             cb.selectedColor = normal;
-            cb.disabledColor = new UnityEngine.Color32(192, 192, 192, 255);
+            cb.disabledColor = new Color32(192, 192, 192, 255);
             colors = cb;
         }
         OnUpdateState(currentSelectionState);

@@ -31,16 +31,16 @@ public class CircleTimerLabel : MonoBehaviour
     public VendorColor.VColor topColor {
         get { return m_topColor; }
         set {
-            var color = m_topColor = value;
-            SetColor(0, color);
+            m_topColor = value;
+            SetColor(0, value);
         }
     }
 
     public VendorColor.VColor bottomColor {
         get { return m_bottomColor; }
         set {
-            var color = m_bottomColor = value;
-            SetColor(2, color);
+            m_bottomColor = value;
+            SetColor(2, value);
         }
     }
 

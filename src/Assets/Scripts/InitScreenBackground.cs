@@ -47,7 +47,7 @@ public class InitScreenBackground : MonoBehaviour
     void OnSelectDevice(LANTELINDevice device)
     {
         // MFTI₂-S-L has the deviceId 0 and should be the last in Unitys Product list
-        uint id = (uint)(device?.deviceId ?? 0);
+        uint id = device?.deviceId ?? 0;
         if (id > products.childCount)
             id = 0;
         uint? vendorId = device?.vendorId;

@@ -104,7 +104,7 @@ public class LanguageButton : Dropdown
     private void OnDeviceChanged(LANTELINDevice device)
     {
         var color1 = Color.white;
-        var color2 = Extensions.ToColor(VendorColor.VColor.GhostDown);
+        var color2 = VendorColor.VColor.GhostDown.ToColor();
         var colors = this.colors;
         colors.normalColor = color1;
         colors.highlightedColor = color1;

@@ -43,9 +43,9 @@ public static class Settings
 
             numberOfLevels = 0;
 
-            foreach (var node in m_xml.SelectNodes("levels/parameters"))     // count parameters with level attribute
+            foreach (XmlNode node in m_xml.SelectNodes("levels/parameters"))     // count parameters with level attribute
             {
-                if (((XmlNode)node).Attributes["level"] != null)
+                if (node.Attributes["level"] != null)
                     ++numberOfLevels;
             }
 

@@ -617,7 +617,7 @@ public class RingSelector : MonoBehaviour
             next.localRotation = Quaternion.Euler(0, sign * 90, 0);
         }
 
-        transform.localRotation = Quaternion.Euler(0, Mathf.Lerp(0.0f, sign * (float) 90.0, t * t), 0);
+        transform.localRotation = Quaternion.Euler(0, Mathf.Lerp(0.0f, sign * 90.0f, t * t), 0);
     }
 
     private Sector GetSector()

@@ -16,7 +16,7 @@ public class RingSelectorButton : Button
 
     // data stored in prefab instance when game is running
 
-    UnityEngine.UI.Graphic m_icon;
+    Graphic m_icon;
 
     TextMeshProUGUI m_label;
     Color m_iconColor;
@@ -30,7 +30,7 @@ public class RingSelectorButton : Button
         {
             // Set up colors
             m_label = transform.Find("label")?.gameObject?.GetComponent<TextMeshProUGUI>();
-            m_icon = transform.Find("icon")?.gameObject?.GetComponent<UnityEngine.UI.Graphic>();
+            m_icon = transform.Find("icon")?.gameObject?.GetComponent<Graphic>();
 
             Color labelClr = labelColor.ToColor();
             Color iconClr = iconColor.ToColor();

@@ -116,9 +116,9 @@ public class RingSelectorNavButton : RingSelectorButton
             backgroundColor = m_backgroundColor;
 
             // editor can/should use prefab properties, see inpsector properties
-            m_stateIcons[0] = transform.Find("icon1")?.gameObject?.GetComponent<UnityEngine.UI.Graphic>();
-            m_stateIcons[1] = transform.Find("icon2")?.gameObject?.GetComponent<UnityEngine.UI.Graphic>();
-            m_stateIcons[2] = transform.Find("icon3")?.gameObject?.GetComponent<UnityEngine.UI.Graphic>();
+            m_stateIcons[0] = transform.Find("icon1")?.gameObject?.GetComponent<Graphic>();
+            m_stateIcons[1] = transform.Find("icon2")?.gameObject?.GetComponent<Graphic>();
+            m_stateIcons[2] = transform.Find("icon3")?.gameObject?.GetComponent<Graphic>();
         }
     }
 

@@ -89,8 +89,7 @@ public class InitStartScreen : ScreenBase
 		}
 		else if (param == "LANTELIN_startProgress")
 		{
-			var progress = (value as float?) ?? 0f;
-			progressBar.value = progress;
+			progressBar.value = (value as float?) ?? 0f;
 		}
 	}
 
